@@ -51,19 +51,10 @@ namespace KNmCabbeBD
                     return res;
                 }
             }
-            catch (TimeoutException)
+            catch (TimeoutException te)
             {
                 InicializaServer();
-                object res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                if (res == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return res;
-                }
+                throw new COMException(te.GetType().FullName + this.Message);
             }
             catch (Exception e)
             {
@@ -508,14 +499,10 @@ namespace KNmCabbeBD
                 pDataOUT = pData;
                 return resultado;
             }
-            catch (TimeoutException)
+            catch (System.TimeoutException e)
             {
                 InicializaServer();
-                object[] pDataINs = (object[])pDataIN;
-                object[] pData;
-                int resultado = com.EjecutarSQL(pDataINs, out pData, out pStError);
-                pDataOUT = pData;
-                return resultado;
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

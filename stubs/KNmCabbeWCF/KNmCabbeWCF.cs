@@ -17,7 +17,7 @@ namespace KNmCabbeWCF
         public static ServiceHost Host(int port)
         {
             ServiceHost host = new ServiceHost(typeof(KNmCabbeWCF));
-            host.AddServiceEndpoint(typeof(IKNmCabbeWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/IKNmCabbeWCF");
+            host.AddServiceEndpoint(typeof(IKNmCabbeWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + port + "/IKNmCabbeWCF");
             host.Open();
             return host;
         }

@@ -9,7 +9,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string valueA, string valueB)
         {
-            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.Transport);
             EndpointAddress address = new EndpointAddress(string.Format("net.tcp://{0}:{1}/{2}", valueA, valueB, typeof(T).Name));
             Channel = new ChannelFactory<T>(binding, address).CreateChannel();
         }
