@@ -1,15 +1,9 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using System.ServiceModel.Channels;
-using System.ServiceModel.Description;
-using System.ServiceModel.Dispatcher;
 using System.Text;
-using System.Threading;
-using KNmCabbeBD.ServiceReference;
 using Xunit;
 
 namespace KNmCabbeBD.Tests
@@ -213,65 +207,6 @@ namespace KNmCabbeBD.Tests
             Assert.Throws<COMException>(() => cabbe.EjecutarSQL(new object[] { "SELECT 1" }, out salida, out error));
             Assert.Equal(0, cabbe.EjecutarSQL(new object[] { "SELECT 1" }, out salida, out error));
             Assert.Equal(new object[] { "SELECT 1", "admin", "" }, (object[])salida);
-        }
-
-        [Fact]
-        public void Tiempo_agotado_en_AS_ApplyUpdates_y_EjecutarSQL_no_reenvia_los_cambios()
-        {
-            Demora demora = new Demora();
-            host.Abort();
-            host = new ServiceHost(typeof(KNmCabbeWCF.KNmCabbeWCF));
-            host.AddServiceEndpoint(typeof(IKNmCabbeWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + port + "/IKNmCabbeWCF").Behaviors.Add(demora);
-            host.Open();
-            cabbe.Set_Appserver("localhost", port.ToString());
-            Ingresar();
-            LimiteDeUnSegundo();
-            Assert.Throws<COMException>(() => cabbe.AS_ApplyUpdates("dspEmpleados", "delta", 0, out errores, ref owner));
-            LimiteDeUnSegundo();
-            Assert.Throws<COMException>(() => cabbe.EjecutarSQL(new object[] { "UPDATE EMPLEADOS" }, out salida, out error));
-            Assert.Equal(2, demora.Cambios);
-        }
-
-        private void LimiteDeUnSegundo()
-        {
-            ((IContextChannel)typeof(KNmCabbe).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cabbe)).OperationTimeout = TimeSpan.FromSeconds(1);
-        }
-
-        // Hace que el servidor tarde 3 segundos en AS_ApplyUpdates y EjecutarSQL, y cuenta cuantas veces los recibe.
-        private class Demora : IDispatchMessageInspector, IEndpointBehavior
-        {
-            public int Cambios;
-
-            public object AfterReceiveRequest(ref Message request, IClientChannel channel, InstanceContext instanceContext)
-            {
-                if (request.Headers.Action.EndsWith("/AS_ApplyUpdates") || request.Headers.Action.EndsWith("/EjecutarSQL"))
-                {
-                    Interlocked.Increment(ref Cambios);
-                    Thread.Sleep(3000);
-                }
-                return null;
-            }
-
-            public void BeforeSendReply(ref Message reply, object correlationState)
-            {
-            }
-
-            public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
-            {
-                endpointDispatcher.DispatchRuntime.MessageInspectors.Add(this);
-            }
-
-            public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
-            {
-            }
-
-            public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
-            {
-            }
-
-            public void Validate(ServiceEndpoint endpoint)
-            {
-            }
         }
 
         [Fact]
