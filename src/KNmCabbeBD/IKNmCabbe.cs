@@ -8,7 +8,7 @@ namespace KNmCabbeBD
     [Guid("3F638128-473B-4729-8E7C-4A332919E9A3")]
     public interface IKNmCabbe
 	{
-		void Set_Appserver(string valueA, string valueB);
+		void Set_Appserver(string host, string port);
 		int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 		int Generic(object pDataIN, out object pDataOUT);
 		DateTime BuscarFechaServidor();

@@ -16,7 +16,7 @@ namespace KNmCabbeBD
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         private object g_data_in, g_data_out;
-        private string g_Txterror, g_valueA, g_valueB;
+        private string g_Txterror, g_host, g_port;
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -252,7 +252,7 @@ namespace KNmCabbeBD
         }
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
 
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
@@ -335,11 +335,11 @@ namespace KNmCabbeBD
             #endregion "Datos salida"
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<KNmCabbeBD.ServiceReference.IKNmCabbeWCF>(valueA, valueB).Channel;
+            g_host = host;
+            g_port = port;
+            com = new ServiceWrapper<KNmCabbeBD.ServiceReference.IKNmCabbeWCF>(host, port).Channel;
         }
 
         public DateTime BuscarFechaServidor()
