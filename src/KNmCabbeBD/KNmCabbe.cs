@@ -265,9 +265,8 @@ namespace KNmCabbeBD
             try
             {
                 g_data_in = p_data_in;
-                object[] p_data_in_final = (object[])p_data_in;
                 object[] p_data_out_final;
-                int returnValue = com.ProgramLogin(p_data_in_final, out p_data_out_final, out p_txtError);
+                int returnValue = com.ProgramLogin((object[])p_data_in, out p_data_out_final, out p_txtError);
                 p_data_out = p_data_out_final;
                 return returnValue;
             }
@@ -395,9 +394,8 @@ namespace KNmCabbeBD
             #region "Datos salida"
             try
             {
-                object[] pDataIN = (object[])pArrPrograma;
                 object[] pData;
-                com.BuscarPathProgramaArreglo(pDataIN, pStParams, pStTipUsua, pStCodUsua, out pData);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pData);
 
                 pDataOUT = pData;
             }
@@ -425,9 +423,7 @@ namespace KNmCabbeBD
             #region "Datos salida"
             try
             {
-                object[] pDataINs = (object[])pDataIN;
-                int resultado = com.GenerarRMT(pDataINs);
-                return resultado;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -453,8 +449,7 @@ namespace KNmCabbeBD
             #region "Datos salida"
             try
             {
-                object[] pDataINs = (object[])pDataIN;
-                com.AsignaEmpresa(pDataINs);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -480,9 +475,8 @@ namespace KNmCabbeBD
             #region "Datos salida"
             try
             {
-                object[] pDataINs = (object[])pDataIN;
                 object[] pData;
-                int resultado = com.EjecutarSQL(pDataINs, out pData, out pStError);
+                int resultado = com.EjecutarSQL((object[])pDataIN, out pData, out pStError);
                 pDataOUT = pData;
                 return resultado;
             }
@@ -493,9 +487,8 @@ namespace KNmCabbeBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] pDataINs = (object[])pDataIN;
                 object[] pData;
-                int resultado = com.EjecutarSQL(pDataINs, out pData, out pStError);
+                int resultado = com.EjecutarSQL((object[])pDataIN, out pData, out pStError);
                 pDataOUT = pData;
                 return resultado;
             }
