@@ -70,7 +70,7 @@ namespace KNmCabbeBD
 
             object[] sParams;
 
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 sParams = (object[])Params;
             }
