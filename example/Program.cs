@@ -1,4 +1,4 @@
-// Does what the Delphi client of Kactus does with KNmCabbe: connects, logs in and calls every job once.
+// Does what the Delphi client of Kactus does with KNmCabbe: connects, logs in and makes every other call once.
 using System;
 using System.Text;
 using KNmCabbeBD;
