@@ -1,4 +1,4 @@
-// Does what the Delphi client of Kactus does with KNmCabbe: connects, logs in and makes every other call once.
+// Does what the Delphi client of Kactus does with KNmCabbe: connects, logs in and makes each of the other calls once.
 using System;
 using System.Text;
 using KNmCabbeBD;
